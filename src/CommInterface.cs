@@ -35,6 +35,8 @@ public class CommInterface : MonoBehaviour
     private const string SDK_JAVA_CLASS = "com.example.welratra.worldgo.ARTools.GameUtils";
     public bool showBtn;
     public bool showInfo;
+    //访问验证地址
+    public string whitelistUrl = "http://203.0.113.10/whitelist/ARFoxSay.txt";
     /// <summary>
     /// Starts true so the view keeps running until the check answers; Update quits only once this
     /// turns false.
@@ -215,7 +217,7 @@ public class CommInterface : MonoBehaviour
     /* ------------------------Comm Interface----------------------------- */
     private void Start()
     {
-        StartCoroutine(SendGet("http://203.0.113.10/whitelist/ARFoxSay.txt"));
+        StartCoroutine(SendGet(whitelistUrl));
         showBtn = false;
     }
 

@@ -5,7 +5,7 @@ using UnityEngine.UI;
 
 public class STCamDeviceIOS : MonoBehaviour {
     //摄像头纹理
-    private WebCamTexture camTexture;
+    public WebCamTexture camTexture;
     //摄像头图片显示iphone 默认（1080*1920）  可以点进去改
     private int webcamW;
     private int webcamH;

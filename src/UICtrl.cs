@@ -7,7 +7,7 @@ using UnityEngine.UI;
 public class UICtrl : MonoBehaviour
 {
     public CommInterface comm;
-    public STCamDeviceController STCamDevice;
+    public STCamDeviceIOS STCamDevice;
     public GameObject uiMain;     //Main//0
     public GameObject uiEffect;
     public Image effectImagie;

@@ -59,6 +59,7 @@ public class UIHomeCtrl : UICtrl
     }
     public void TestToAR()
     {
+        comm.Arrive();
     }
 
 
