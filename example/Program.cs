@@ -42,8 +42,6 @@ public static partial class Host
         Application.platform = RuntimePlatform.Android;
         Screen.width = 1080;
         Screen.height = 1920;
-        AndroidApp.calls.Clear();
-        AndroidApp.viewClosed = false;
         ARKitDevice.planes.Clear();
         if (card == null)
         {
@@ -53,6 +51,9 @@ public static partial class Host
             RegisterAssets();
         }
         SceneManager.LoadScene("ARCommentary");
+        Engine.Frame();
+        AndroidApp.calls.Clear();
+        AndroidApp.viewClosed = false;
         Engine.Frame();
         Engine.Frame();
     }
@@ -80,7 +81,7 @@ public static partial class Host
     // "<object> <method> [argument]": the object's name may hold spaces ("Main Camera").
     static void Send(string[] w)
     {
-        for (int k = 1; k < w.Length; k++)
+        for (int k = w.Length - 1; k > 0; k--)
         {
             var target = GameObject.Find(string.Join(" ", w.Take(k)));
             if (target != null)

@@ -99,6 +99,7 @@ public static partial class Host
         var comm = MakeComm();
         comm.tip = Make("Tip");
         comm.dlg = Make("Dialog", null, false);
+        comm.showInfo = true;
 
         var radar = comm.radarControl = Make("Radar").AddComponent<RadarControl>();
         radar.map = gyro.map = Make("RadarMap", radar.gameObject);

@@ -183,7 +183,11 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public void StartCoroutine(IEnumerator routine) { Engine.Step(new Engine.Routine { owner = this, body = routine }); }
+        public void StartCoroutine(IEnumerator routine)
+        {
+            if (gameObject.activeInHierarchy) Engine.Step(new Engine.Routine { owner = this, body = routine });
+            else Debug.Log("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
+        }
         public void StartCoroutine(string methodName) { StartCoroutine((IEnumerator)Engine.Find(GetType(), methodName, 0).Invoke(this, null)); }
         public static void print(object message) { Debug.Log(message); }
     }
@@ -348,11 +352,11 @@ namespace UnityEngine
             foreach (var r in now.Where(r => !r.owner.destroyed && r.owner.gameObject.activeInHierarchy)) Step(r);
         }
 
-        static void Each(string name, IEnumerable<Behaviour> list)
+        static void Each(string name, IEnumerable<Behaviour> list, Func<Behaviour, bool> first = null)
         {
             foreach (var b in list.ToList())
             {
-                if (!b.destroyed && b.enabled && b.gameObject.activeInHierarchy)
+                if (!b.destroyed && b.enabled && b.gameObject.activeInHierarchy && (first == null || first(b)))
                 {
                     try { Call(b, name); }
                     catch (Exception e) { Debug.Log(e.InnerException ?? e); }
@@ -365,17 +369,10 @@ namespace UnityEngine
         {
             Time.time += Time.deltaTime;
             frameCount++;
+            DestroyPending();
             var all = SceneManager.active.objects.Where(g => !g.destroyed && g.activeInHierarchy).SelectMany(g => g.components).OfType<Behaviour>().ToList();
-            foreach (var b in all.Where(b => b.enabled && !b.enableCalled).ToList())
-            {
-                b.enableCalled = true;
-                Each("OnEnable", new[] { b });
-            }
-            foreach (var b in all.Where(b => b.enabled && !b.started).ToList())
-            {
-                b.started = true;
-                Each("Start", new[] { b });
-            }
+            Each("OnEnable", all, b => !b.enableCalled && (b.enableCalled = true));
+            Each("Start", all, b => !b.started && (b.started = true));
             Each("Update", all);
             Resume(r => !(r.wait is WaitForEndOfFrame) && r.frame < frameCount && Time.time >= r.until);
             GUI.drawn.Clear();
@@ -391,14 +388,20 @@ namespace UnityEngine
                 }
             }
             Resume(r => r.wait is WaitForEndOfFrame);
+            DestroyPending();
+            SceneManager.LoadPending();
+            Input.EndFrame();
+        }
+
+        // Objects destroyed by messages between frames go before the frame, the others at its end.
+        static void DestroyPending()
+        {
             foreach (var o in toDestroy.ToList())
             {
                 if (o is GameObject g) Remove(g);
                 else if (o is Component c) { c.destroyed = true; c.gameObject.components.Remove(c); }
             }
             toDestroy.Clear();
-            SceneManager.LoadPending();
-            Input.EndFrame();
         }
 
         internal static void Remove(GameObject g)
