@@ -42,7 +42,6 @@ namespace UnityEngine.XR.iOS
     public class ARPlaneAnchorGameObject
     {
         public GameObject gameObject;
-        public ARPlaneAnchor planeAnchor;
     }
 
     /// One plane object a plane the device found, made from the plane prefab and laid on the plane.
@@ -57,7 +56,7 @@ namespace UnityEngine.XR.iOS
                 var go = Object.Instantiate(UnityARUtility.planePrefab);
                 go.transform.position = plane.center;
                 go.transform.localScale = new Vector3(plane.extent.x, 1, plane.extent.z);
-                anchors.Add(new ARPlaneAnchorGameObject { gameObject = go, planeAnchor = plane });
+                anchors.Add(new ARPlaneAnchorGameObject { gameObject = go });
             }
             return anchors;
         }

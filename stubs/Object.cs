@@ -78,9 +78,6 @@ namespace UnityEngine
         {
             if (obj != null) Engine.toDestroy.Add(obj);
         }
-
-        public override bool Equals(object o) { return base.Equals(o); }
-        public override int GetHashCode() { return base.GetHashCode(); }
     }
 
     public class GameObject : Object
@@ -270,8 +267,6 @@ namespace UnityEngine
             else sizeDelta.y = size;
         }
     }
-
-    public sealed class Coroutine { }
 
     /// The frame loop that the engine runs; the host part calls Frame.
     public static class Engine

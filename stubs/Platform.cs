@@ -11,7 +11,7 @@ using StbImageSharp;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved }
 
     public struct Touch
     {
@@ -103,15 +103,14 @@ namespace UnityEngine
 
     public enum RuntimePlatform { LinuxEditor, Android }
 
-    public enum UserAuthorization { WebCam, Microphone }
+    public enum UserAuthorization { WebCam }
 
     public static class Application
     {
         public static RuntimePlatform platform = RuntimePlatform.LinuxEditor;
-        /// The user's answer to the permission dialog.
-        public static bool authorized = true;
+        /// The user allows the camera.
         public static AsyncOperation RequestUserAuthorization(UserAuthorization mode) { return new AsyncOperation(); }
-        public static bool HasUserAuthorization(UserAuthorization mode) { return authorized; }
+        public static bool HasUserAuthorization(UserAuthorization mode) { return true; }
     }
 
     /// Hands static calls to the Android app's stand-in.

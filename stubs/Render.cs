@@ -53,7 +53,6 @@ namespace UnityEngine
                 }
                 return mat;
             }
-            set { mat = value; matOwner = this; }
         }
     }
 
