@@ -61,7 +61,7 @@ namespace UnityEngine
         {
             var go = (GameObject)src.MemberwiseClone();
             map[src] = go;
-            go.components = src.components.Select(c => { var cc = (Component)c.MemberwiseClone(); cc.gameObject = go; cc.started = cc.enableCalled = cc.visible = false; map[c] = cc; return cc; }).ToList();
+            go.components = src.components.Select(c => { var cc = (Component)c.MemberwiseClone(); cc.gameObject = go; cc.started = cc.enableCalled = cc.visible = false; if (cc is Renderer r) r.ownMaterial = false; map[c] = cc; return cc; }).ToList();
             go.transform = (Transform)map[src.transform];
             go.transform.children = new List<Transform>();
             go.transform.parentRaw = parent;

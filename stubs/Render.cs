@@ -39,17 +39,17 @@ namespace UnityEngine
     {
         public bool enabled = true;
         Material mat;
-        Renderer matOwner;
+        internal bool ownMaterial;
 
         /// Each renderer gets its own instance on first use.
         public Material material
         {
             get
             {
-                if (matOwner != this)
+                if (!ownMaterial)
                 {
                     mat = mat == null ? new Material() : Instantiate(mat);
-                    matOwner = this;
+                    ownMaterial = true;
                 }
                 return mat;
             }
