@@ -68,6 +68,7 @@ namespace UnityEngine
         public Color color = new Color(1, 1, 1, 1);
         public Texture mainTexture;
         internal Dictionary<string, float> floats = new Dictionary<string, float>();
+        // A fresh dictionary, so copies made by Instantiate keep their own values.
         public void SetFloat(string name, float value) { floats = new Dictionary<string, float>(floats) { [name] = value }; }
         public float GetFloat(string name) { return floats.TryGetValue(name, out var v) ? v : 0; }
     }
