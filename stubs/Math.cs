@@ -154,10 +154,8 @@ namespace UnityEngine
         public Transform transform;
     }
 
-    public class Collider : Component { }
-
     /// A box of size around center, in the object's own space.
-    public class BoxCollider : Collider
+    public class BoxCollider : Component
     {
         public Vector3 center;
         public Vector3 size = new Vector3(1, 1, 1);

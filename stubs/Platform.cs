@@ -2,7 +2,6 @@
 // waits, the application, the Java bridge, JSON, logging, resources and web requests.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Net.Http;
 using System.Text;
 using System.Text.Json;
@@ -89,17 +88,15 @@ namespace UnityEngine
         public static float time { get; internal set; }
     }
 
-    public class YieldInstruction { }
-
-    public class WaitForSeconds : YieldInstruction
+    public class WaitForSeconds
     {
         internal float seconds;
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForEndOfFrame : YieldInstruction { }
+    public class WaitForEndOfFrame { }
 
-    public class AsyncOperation : YieldInstruction { }
+    public class AsyncOperation { }
 
     public enum RuntimePlatform { LinuxEditor, Android }
 
