@@ -68,6 +68,7 @@ public static partial class Host
         switch (w[0])
         {
             case "tap": Input.Tap(f(1), f(2), w.Length > 3 && w[3] == "ui"); break;
+            case "click": Input.Click(f(1), f(2), w.Length > 3 && w[3] == "ui"); break;
             case "drag": Input.Drag(f(1), f(2), f(3), f(4)); break;
             case "gyro": Input.gyro.attitude = new Quaternion(f(1), f(2), f(3), f(4)); break;
             case "plane": ARKitDevice.FoundPlane(new Vector3(f(1), f(2), f(3)), w.Length > 5 ? new Vector3(f(4), 0, f(5)) : new Vector3(1, 0, 1)); break;

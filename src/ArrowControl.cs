@@ -119,12 +119,13 @@ public class ArrowControl : MonoBehaviour {
                 print(deltaDist + "," + index + "," + arrList.Length);
 
                 //距离不足两米
-                prePoint = new Vector2(arrList[index - 1].transform.localPosition.x, arrList[index - 1].transform.localPosition.z);
+                if (index > 0)
+                    prePoint = new Vector2(arrList[index - 1].transform.localPosition.x, arrList[index - 1].transform.localPosition.z);
                 indexPre = index;
                 lastPos = mayPos;
 
                 //末尾移动，对准最近的圆
-                if (j == 0)
+                if (j == 0 && index > 0)
                 {
                     Vector3 newDir = baseArr.transform.position - arrList[index - 1].transform.position;
                     newDir.Normalize();

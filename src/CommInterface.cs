@@ -43,11 +43,11 @@ public class CommInterface : MonoBehaviour
     /// </summary>
     private bool isValidate = true;
     /// <summary>
-    /// Evaluated once with integer division; on a 1080x1920 screen each test button is 96 px high
-    /// and 360 px wide.
+    /// Set once in Start with integer division; on a 1080x1920 screen each test button is 96 px
+    /// high and 360 px wide.
     /// </summary>
-    private float btnHeight = Screen.height / 20;
-    private float btnWidth = Screen.width / 3;
+    private float btnHeight;
+    private float btnWidth;
     private string output = string.Empty;
 
     /* 访问管理验证 */
@@ -219,6 +219,8 @@ public class CommInterface : MonoBehaviour
     {
         StartCoroutine(SendGet(whitelistUrl));
         showBtn = false;
+        btnHeight = Screen.height / 20;
+        btnWidth = Screen.width / 3;
     }
 
     void Update()
@@ -229,7 +231,7 @@ public class CommInterface : MonoBehaviour
             //触摸屏幕
             if (Input.GetMouseButtonDown(0) || Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began)
             {
-                if (EventSystem.current.IsPointerOverGameObject(Input.GetTouch(0).fingerId))
+                if (EventSystem.current.IsPointerOverGameObject(Input.touchCount > 0 ? Input.GetTouch(0).fingerId : -1))
                 {
                     Debug.Log("当前触摸在UI上");
                 }
@@ -312,9 +314,8 @@ public class CommInterface : MonoBehaviour
                 tmp.restTime = "1小时33分钟";
                 tmp.info = "前方右转";
                 tmp.points = new List<NaviPoint>();
-                // The point added takes its angle and distance from the selected place, so
-                // selectInfo must be set whenever the list is not empty.
-                if(localList!= null && localList.data != null && localList.data.Count > 0)
+                // The point added takes its angle and distance from the selected place, if any.
+                if(localList!= null && localList.data != null && localList.data.Count > 0 && viewControl.selectInfo != null)
                 {
                     NaviPoint p = new NaviPoint();
                     p.deg = 30;
@@ -655,6 +656,7 @@ public class CommInterface : MonoBehaviour
         screenShot.Apply();
 
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         SendCap(bytes);
 
         yield return null;

@@ -26,6 +26,7 @@ public class LabelControl : MonoBehaviour {
             Sprite tempSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0, 0));
             img.sprite = tempSprite;
         }
+        www.Dispose();
     }
 
     // Use this for initialization

@@ -88,7 +88,8 @@ public class STCamDeviceIOS : MonoBehaviour {
         img.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Screen.height);
 
         //图片宽度修改为 屏幕高度/返回的比例 16：9  得出最接近屏幕全屏的宽度
-        img.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Screen.height / x);
+        if (x > 0)
+            img.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Screen.height / x);
 
         //图片垂直位置为0
        img.rectTransform.anchoredPosition = new Vector3(img.rectTransform.anchoredPosition.x, 0);
@@ -97,5 +98,14 @@ public class STCamDeviceIOS : MonoBehaviour {
     }
      void OnGUI()
     {
+    }
+
+    //销毁时关闭摄像头
+    void OnDestroy()
+    {
+        if (camTexture != null)
+        {
+            camTexture.Stop();
+        }
     }
 }

@@ -106,13 +106,13 @@ public class ViewMapControl : MonoBehaviour
         planeObjList.Clear();
         if (comm.localList.data != null)
         {
-            // Despite its name, max ends up holding the smallest distance. The nearest point
-            // therefore sits at this object's z, and the others scale out from it. With z 10 and
-            // nearest 200, a 600 point lands 30 out.
+            // Despite its name, max ends up holding the smallest distance above zero. The nearest
+            // point therefore sits at this object's z, and the others scale out from it; a point at
+            // zero sits at the centre. With z 10 and nearest 200, a 600 point lands 30 out.
             float max = float.MaxValue;
             for (int i=0;i< comm.localList.data.Count;i++)
             {
-                if (comm.localList.data[i].distance < max)
+                if (comm.localList.data[i].distance > 0 && comm.localList.data[i].distance < max)
                     max = comm.localList.data[i].distance;
             }
             for (int i=0;i< comm.localList.data.Count ; i++)
@@ -145,7 +145,7 @@ public class ViewMapControl : MonoBehaviour
                     // Takes the previous card's height, normalised to a distance of 120, and adds
                     // 100. It is then rescaled to this card's distance. For example, a previous
                     // height of 0 and realdist 120 give a height of 100.
-                    float findY = (planeObjList[i - 1].transform.localPosition.y *120.0f / midre) +100;
+                    float findY = (midre > 0 ? planeObjList[i - 1].transform.localPosition.y *120.0f / midre : 0) +100;
                     removeY = findY * realdist / 120.0f;
                 }
                 // The world position places x and z first. The next line keeps those and

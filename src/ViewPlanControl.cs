@@ -32,6 +32,7 @@ public class ViewPlanControl : MonoBehaviour
             Sprite sp = Sprite.Create(tex,new Rect(0,0,tex.width,tex.height),new Vector2(0,0));
             img.sprite = sp;
         }
+        www.Dispose();
     }
 	// Update is called once per frame
 	void Update ()

@@ -402,6 +402,7 @@ namespace UnityEngine
         internal static void Remove(GameObject g)
         {
             foreach (var c in g.transform.children.ToList()) Remove(c.gameObject);
+            Each("OnDestroy", g.components.OfType<Behaviour>());
             g.destroyed = true;
             g.components.ForEach(c => c.destroyed = true);
             g.transform.parentRaw?.children.Remove(g.transform);

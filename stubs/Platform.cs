@@ -55,10 +55,16 @@ namespace UnityEngine
         /// phone gives both a touch and a mouse-down. overUI: it lands on a UI element.
         public static void Tap(float x, float y, bool onUI)
         {
+            Click(x, y, onUI);
+            touches = new[] { new Touch { phase = TouchPhase.Began, position = new Vector2(x, y) } };
+        }
+
+        /// Host part: a mouse click with no touch, as in the editor or on a desktop build.
+        public static void Click(float x, float y, bool onUI)
+        {
             mousePosition = new Vector3(x, y);
             mouseDown = true;
             overUI = onUI;
-            touches = new[] { new Touch { phase = TouchPhase.Began, position = new Vector2(x, y) } };
         }
 
         /// Host part: a finger at a screen point that moved by dx, dy since the last frame.
@@ -150,7 +156,7 @@ namespace UnityEngine
     }
 
     /// A web request; error, text and texture wait for its answer.
-    public class WWW
+    public class WWW : IDisposable
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
         readonly Task<(string error, byte[] bytes)> answer;
@@ -184,5 +190,8 @@ namespace UnityEngine
                 return new Texture2D(image.Width, image.Height) { name = url };
             }
         }
+
+        /// The answer is held in managed memory: nothing native to release.
+        public void Dispose() { }
     }
 }

@@ -33,6 +33,9 @@ public class MainSceneTests
         Assert.Null(View.Comm.viewControl.selectInfo);
         Assert.Equal("Sprite/ViewImage_Nomal", CardSprite("Tower"));
         Assert.False(View.Comm.tip.activeSelf);
+        // A mouse click with no touch, as in the editor, clears it too.
+        View.Run("1 Tower selectview", "click 500 500");
+        Assert.Null(View.Comm.viewControl.selectInfo);
 
         View.Run("UICanvas OpenViewBtnList true", "2 Park selectview");
         Assert.Equal("Sprite/ViewImage_Select", CardSprite("Park"));
@@ -100,6 +103,12 @@ public class MainSceneTests
         Assert.True(orange(shown[0]) && !orange(arrows.baseArr));
         View.Run("frames 3");
         Assert.True(orange(shown[1]) && !orange(shown[0]));
+
+        // A first point within two metres places no arrow; the next leg starts at the origin.
+        View.Run("CommInterface UpdateNaviData {\"points\":[{\"deg\":0,\"dist\":1},{\"deg\":90,\"dist\":5}]}");
+        shown = arrows.arrList.Where(a => a.GetComponent<Renderer>().enabled).ToList();
+        Assert.Equal(2, shown.Count);
+        View.Near(new Vector2(-1, 5).normalized * 400, new Vector2(shown[1].transform.localPosition.x, shown[1].transform.localPosition.z));
     }
 
     [Fact]

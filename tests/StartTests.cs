@@ -55,6 +55,11 @@ public class StartTests
         View.Near(new Vector3(354.53f, 0, 62.51f), cards[0].transform.position);
         View.Near(new Vector3(-2819.08f, 0, -1026.06f), cards[2].transform.position);
 
+        // A place at distance zero sits at the centre; the others still scale from the nearest above zero.
+        View.Run(View.Places("").Replace("\"distance\":600", "\"distance\":0"));
+        View.Near(new Vector3(0, 0, 0), cards[0].transform.position);
+        View.Near(new Vector3(103.92f, 100, 60), cards[1].transform.position);
+
         View.Run("CommInterface SetMapInfo {\"data\":[{\"id\":");
         Assert.Empty(comm.loclistControl.objList);
         Assert.Empty(comm.radarControl.localObjList);
@@ -86,6 +91,10 @@ public class StartTests
         Assert.Contains("button 退出 at 50,1260 360x96", GUI.drawn);
         View.Run("tap 100 1220");
         Assert.Equal(new[] { "GameUtils.GetUnityResquest(Play)" }, AndroidApp.calls);
+        // 加载模型（男) with places but none chosen: the tap clears the choice, the route has no point.
+        View.Run(View.Places(""), "tap 100 1420");
+        Assert.Equal("前方右转", View.Comm.naviInfo.info);
+        Assert.Empty(View.Comm.naviInfo.points);
         View.Run("tap 100 620");
         Assert.True(View.Called("GameUtils.QuitUnityView()"));
 
