@@ -5,15 +5,15 @@ public class ARGyro : ARCtrl
     public GameObject ArrMesh;
     public GameObject CenterObj;
     private bool gyinfo;
-    private Gyroscope go;
+    private Gyroscope gyro;
     private bool draw;
     public float dist = 5;
     // Use this for initialization
     void Start()
     {
         gyinfo = SystemInfo.supportsGyroscope;
-        go = Input.gyro;
-        go.enabled = true;
+        gyro = Input.gyro;
+        gyro.enabled = true;
     }
 
     // Update is called once per frame
@@ -22,7 +22,7 @@ public class ARGyro : ARCtrl
 
         if (gyinfo)
         {
-            Vector3 v = go.attitude.eulerAngles;
+            Vector3 v = gyro.attitude.eulerAngles;
             // Negating x and y while keeping z turns the gyro's right-handed attitude into Unity's
             // left-handed rotation.
             v = new Vector3(-v.x, -v.y, v.z);

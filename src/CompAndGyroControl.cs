@@ -2,15 +2,15 @@ using UnityEngine;
 public class CompAndGyroControl : MonoBehaviour {
     public bool isLoc;
     private bool gyinfo;
-    private Gyroscope go;
+    private Gyroscope gyro;
     public GameObject map;
     private bool draw;
     // Use this for initialization
     void Start()
     {
         gyinfo = SystemInfo.supportsGyroscope;
-        go = Input.gyro;
-        go.enabled = true;
+        gyro = Input.gyro;
+        gyro.enabled = true;
 
         isLoc = SystemInfo.supportsLocationService;
         // Location and compass must be started early; their readings take time to become valid.
@@ -25,7 +25,7 @@ public class CompAndGyroControl : MonoBehaviour {
 
         if (gyinfo)
         {
-            Vector3 v = go.attitude.eulerAngles;
+            Vector3 v = gyro.attitude.eulerAngles;
             // Same gyro-to-Unity conversion as ARGyro: flip x and y, then tilt 90° about world X.
             v = new Vector3(-v.x, -v.y, v.z);
             transform.eulerAngles = v;

@@ -13,7 +13,7 @@ public class STCamDeviceIOS : MonoBehaviour {
     //适配控件
     private CanvasScaler CanScaler;
     //屏幕分辨于图片高的比例
-    private float x;
+    private float ratio;
     //ca主摄像头获取完整相机大小
     Camera ca;
 	// Use this for initialization
@@ -82,14 +82,14 @@ public class STCamDeviceIOS : MonoBehaviour {
         if (camTexture != null)
         {
             //获取纹理的宽高比例  返回16：9
-            x = (float)camTexture.width / camTexture.height;
+            ratio = (float)camTexture.width / camTexture.height;
         }
         //图片高度修改为屏幕分辨率高度
         img.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Screen.height);
 
         //图片宽度修改为 屏幕高度/返回的比例 16：9  得出最接近屏幕全屏的宽度
-        if (x > 0)
-            img.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Screen.height / x);
+        if (ratio > 0)
+            img.rectTransform.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Screen.height / ratio);
 
         //图片垂直位置为0
        img.rectTransform.anchoredPosition = new Vector3(img.rectTransform.anchoredPosition.x, 0);

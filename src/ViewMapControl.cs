@@ -106,14 +106,14 @@ public class ViewMapControl : MonoBehaviour
         planeObjList.Clear();
         if (comm.localList.data != null)
         {
-            // Despite its name, max ends up holding the smallest distance above zero. The nearest
-            // point therefore sits at this object's z, and the others scale out from it; a point at
-            // zero sits at the centre. With z 10 and nearest 200, a 600 point lands 30 out.
-            float max = float.MaxValue;
+            // nearest holds the smallest distance above zero. The nearest point therefore sits at
+            // this object's z, and the others scale out from it; a point at zero sits at the centre.
+            // With z 10 and nearest 200, a 600 point lands 30 out.
+            float nearest = float.MaxValue;
             for (int i=0;i< comm.localList.data.Count;i++)
             {
-                if (comm.localList.data[i].distance > 0 && comm.localList.data[i].distance < max)
-                    max = comm.localList.data[i].distance;
+                if (comm.localList.data[i].distance > 0 && comm.localList.data[i].distance < nearest)
+                    nearest = comm.localList.data[i].distance;
             }
             for (int i=0;i< comm.localList.data.Count ; i++)
             {
@@ -124,7 +124,7 @@ public class ViewMapControl : MonoBehaviour
                 game.transform.parent = map.transform;
                 //真實距離轉換成MAP距離；
                 float realdist = info.distance;
-                realdist = this.gameObject.transform.position.z * (realdist / max);
+                realdist = this.gameObject.transform.position.z * (realdist / nearest);
                 //圓心的方向
                 float deg = (info.deg + comm.initDegree) * Mathf.PI / 180.0f;
                 //以圓心為原則轉換為平面座標
@@ -141,11 +141,11 @@ public class ViewMapControl : MonoBehaviour
                 // are adjacent in the list.
                 if (i>0 && Mathf.Abs(comm.localList.data[i].deg -comm.localList.data[i-1].deg) < showDiffDeg)
                 {
-                    float midre = this.gameObject.transform.position.z * (comm.localList.data[i-1].distance / max);
+                    float preRealdist = this.gameObject.transform.position.z * (comm.localList.data[i-1].distance / nearest);
                     // Takes the previous card's height, normalised to a distance of 120, and adds
                     // 100. It is then rescaled to this card's distance. For example, a previous
                     // height of 0 and realdist 120 give a height of 100.
-                    float findY = (midre > 0 ? planeObjList[i - 1].transform.localPosition.y *120.0f / midre : 0) +100;
+                    float findY = (preRealdist > 0 ? planeObjList[i - 1].transform.localPosition.y *120.0f / preRealdist : 0) +100;
                     removeY = findY * realdist / 120.0f;
                 }
                 // The world position places x and z first. The next line keeps those and

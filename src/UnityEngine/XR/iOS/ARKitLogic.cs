@@ -108,12 +108,12 @@ namespace UnityEngine.XR.iOS
             if (Input.touchCount > 0 && OBJ.activeInHierarchy)
             {
                 Touch touch = Input.GetTouch(0);
-                Vector2 grt = touch.deltaPosition;
+                Vector2 delta = touch.deltaPosition;
                 if (touch.phase == TouchPhase.Began || touch.phase == TouchPhase.Moved)
                 {
                     // Horizontal swipe turns the model about its own up axis, half a degree per
                     // pixel, reversed so the model follows the finger.
-                    OBJ.transform.Rotate(Vector3.up * grt.x * (-0.5f), Space.Self);
+                    OBJ.transform.Rotate(Vector3.up * delta.x * (-0.5f), Space.Self);
                 }
             }
             //判断是否找到特效面板
