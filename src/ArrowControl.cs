@@ -102,7 +102,7 @@ public class ArrowControl : MonoBehaviour {
                     deltaDist -= 2;
                     // The offset counts from the segment start, so this segment's arrows sit 200,
                     // 400, 600 units from prePoint.
-                    offset = (float)(index - indexPre + 1) * 200 ;
+                    offset = (index - indexPre + 1) * 200 ;
                     Vector2 center = (mayPos-lastPos).normalized * offset + prePoint;
                     arrList[index].transform.localPosition = new Vector3(center.x, 0, center.y);
 

@@ -318,9 +318,6 @@ public class CommInterface : MonoBehaviour
                 if(localList!= null && localList.data != null && localList.data.Count > 0 && viewControl.selectInfo != null)
                 {
                     NaviPoint p = new NaviPoint();
-                    p.deg = 30;
-                    p.dist = 20;
-                    p = new NaviPoint();
                     p.deg = viewControl.selectInfo.deg;
                     p.dist = viewControl.selectInfo.distance;
                     tmp.points.Add(p);

@@ -47,8 +47,7 @@ namespace Utils
                     memStream.Write(byteArray, 0, byteArray.Length);
                     // Writing leaves the position at the end, so it is rewound before reading.
                     memStream.Seek(0, System.IO.SeekOrigin.Begin);
-                    var obj = (T)binForm.Deserialize(memStream);
-                    return obj;
+                    return (T)binForm.Deserialize(memStream);
                 }
             }
         }
@@ -117,17 +116,17 @@ namespace Utils
 
         public static implicit operator serializableUnityARMatrix4x4(UnityARMatrix4x4 rValue)
         {
-            return new serializableUnityARMatrix4x4((SerializableVector4)rValue.column0, (SerializableVector4)rValue.column1, (SerializableVector4)rValue.column2, (SerializableVector4)rValue.column3);
+            return new serializableUnityARMatrix4x4(rValue.column0, rValue.column1, rValue.column2, rValue.column3);
         }
 
         public static implicit operator UnityARMatrix4x4(serializableUnityARMatrix4x4 rValue)
         {
-            return new UnityARMatrix4x4((Vector4)rValue.column0, (Vector4)rValue.column1, (Vector4)rValue.column2, (Vector4)rValue.column3);
+            return new UnityARMatrix4x4(rValue.column0, rValue.column1, rValue.column2, rValue.column3);
         }
 
         public static implicit operator serializableUnityARMatrix4x4(Matrix4x4 rValue)
         {
-            return new serializableUnityARMatrix4x4((SerializableVector4)rValue.GetColumn(0), (SerializableVector4)rValue.GetColumn(1), (SerializableVector4)rValue.GetColumn(2), (SerializableVector4)rValue.GetColumn(3));
+            return new serializableUnityARMatrix4x4(rValue.GetColumn(0), rValue.GetColumn(1), rValue.GetColumn(2), rValue.GetColumn(3));
         }
 
         /// <summary>
@@ -135,7 +134,7 @@ namespace Utils
         /// </summary>
         public static implicit operator Matrix4x4(serializableUnityARMatrix4x4 rValue)
         {
-            return new Matrix4x4((Vector4)rValue.column0, (Vector4)rValue.column1, (Vector4)rValue.column2, (Vector4)rValue.column3);
+            return new Matrix4x4(rValue.column0, rValue.column1, rValue.column2, rValue.column3);
         }
 
     }

@@ -39,8 +39,6 @@ namespace UnityEngine.XR.iOS
             //判断没有创建对象且对象没有放置，可以选择特效发射点
             if ((Input.touchCount > 0) && (isCreatOBJ == false)) 
             {
-                //获取当前触摸
-                Touch touch = Input.GetTouch(0);
                 // The first block places effectPlane on the focus square's found position; it only
                 // acts while the square reports Found.
                 if (Input.GetMouseButtonDown(0) || (Input.touchCount > 0 && Input.GetTouch(0).phase == TouchPhase.Began))
@@ -72,9 +70,6 @@ namespace UnityEngine.XR.iOS
                 && (isCreatOBJ == false))    //找到平面锚点
             {
 
-                // Unused; only the count check matters, and it requires at least one detected
-                // plane anchor.
-                Vector3 g = unityARAnchorManager.GetCurrentPlaneAnchors()[0].gameObject.transform.position;
                 //获取当前触摸
                 Touch touch = Input.GetTouch(0);
                 //发射射线
