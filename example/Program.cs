@@ -1,4 +1,4 @@
-// The start: does the host's part. It builds the three scenes as the saved scenes hold them,
+// The host's part: it builds the three scenes as the saved scenes hold them,
 // registers the resources (blank placeholders), and sends the Android app's messages, taps and the
 // gyro into the view, one command a line, one frame after each.
 using System;

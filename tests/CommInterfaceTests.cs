@@ -4,8 +4,8 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// The start's jobs: the access check and the app's messages to the main scene.
-public class StartTests
+// CommInterface: the access check and the app's messages to the main scene.
+public class CommInterfaceTests
 {
     [Fact]
     public void AccessCheckClosesTheViewUnlessTheServerSaysOK()
